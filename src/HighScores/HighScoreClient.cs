@@ -16,7 +16,7 @@ namespace HighScores
     public class HighScoreClient
     {
         //Needed by the server...
-        private static string HOST = "203.0.113.10";
+        private static string HOST = System.Configuration.ConfigurationManager.AppSettings["HighScoreHost"] ?? "203.0.113.10";
         private static int PORT = 6969;
         private static string USER = "YOUR_DB_USER";
         private static string PASS = "YOUR_DB_PASSWORD";

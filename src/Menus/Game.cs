@@ -1,5 +1,5 @@
 using System;
-using Message = GameLayer.LayerArgs;
+using Message = Menus.GameLayer.LayerArgs;
 using Graphics;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using System.Linq;
 using RuskyRaiders;
-using Game;
+using alldata = Menus.Game.alldata;
 using Graphics;
 
 namespace Menus
@@ -174,10 +174,10 @@ namespace Menus
             }
             // The final level pays 250 for each unit of time left, e.g. 4 left gives +1000, and
             // this text replaces the accuracy text in row 8.
-            if (level == 20 && Program.menu[1].time > 0)
+            if (level == 20 && ((Game)Program.menu[1]).time > 0)
             {
-                tot.image[8] = "Time Bonus!" + "         ".Substring(0, 8 - Convert.ToString(Program.menu[1].time * 250).Length) + "+" + Program.menu[1].time * 250;
-                scores.tot.totalpts += Program.menu[1].time * 250;
+                tot.image[8] = "Time Bonus!" + "         ".Substring(0, 8 - Convert.ToString(((Game)Program.menu[1]).time * 250).Length) + "+" + ((Game)Program.menu[1]).time * 250;
+                scores.tot.totalpts += ((Game)Program.menu[1]).time * 250;
             }
             tot.image[0] = "Russian" + "             ".Substring(("" + scores.tot.russians).Length) + scores.tot.russians;
 
@@ -205,7 +205,7 @@ namespace Menus
                 scores.lev.totalpts += scores.lev.fired;
                 scores.tot.totalpts += scores.lev.fired;
             }
-            if (level == 20 && Program.menu[1].time > 0)
+            if (level == 20 && ((Game)Program.menu[1]).time > 0)
             {
                 buffer.add(new Animation(@"Graphics\Library\bonus3", 27, 14));
             }

@@ -41,7 +41,7 @@ namespace Menus
         public override void runLayer(LayerArgs sender)
         {
             // Shown over "Start Game" at the same spot once the game has gone past level 1.
-            if (Program.menu[1].level > 1)
+            if (((Game)Program.menu[1]).level > 1)
                 buffer.add(new Word(" -- Continue -- ", 52, 28));
             msg.dataI = 1;
             Console.Clear();
