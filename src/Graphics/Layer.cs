@@ -68,7 +68,8 @@ namespace Graphics
                 Console.SetCursorPosition(current.x, current.y);
                 if (current.color) Console.BackgroundColor = current.b;
                 if (current.color) Console.ForegroundColor = current.f;
-                Console.Write(current.s);
+                // An empty cell is written as a blank, which a Unix terminal would otherwise drop.
+                Console.Write(current.s.Replace('\0', ' '));
                 if (current.color) Console.ResetColor();
             }
         }

@@ -26,13 +26,13 @@ namespace Menus
             buffer = new Layer();
             animations = new MainMenuAnimation().animations;
             buffer.add(animations);
-            staticBuffer.add(new Still(@"graphics\library\title", 10, 1));
+            staticBuffer.add(new Still(@"Graphics\Library\title", 10, 1));
             buffer.add(new Word("-- Start Game --", 52, 28));
             buffer.add(new Word("-- Game Options --", 51, 30));
             buffer.add(new Word("-- Tutorial --", 53, 32));
             buffer.add(new Word("-- High Scores --", 51, 34));
             buffer.add(new Word("-- Quit --", 55, 36));
-            cursor1 = new Animation(@"graphics\library\menuselector");
+            cursor1 = new Animation(@"Graphics\Library\menuselector");
             cursor1.xP = 44;
             cursor1.yP = 27;
             buffer.add(cursor1);

@@ -15,8 +15,13 @@ namespace RuskyRaiders
         {
             //First, set all configurations needed to launch game...
             Console.CursorVisible = false;
-            Console.SetWindowSize(120, 60);
-            Console.SetBufferSize(120, 60);
+            // A terminal that can't be resized (Mono's) is expected to be 120x60 already.
+            try
+            {
+                Console.SetWindowSize(120, 60);
+                Console.SetBufferSize(120, 60);
+            }
+            catch (Exception) { }
             Console.Title = "Ruskie Raiders v2.0";
 
             //Initialize Sound and High Scores
