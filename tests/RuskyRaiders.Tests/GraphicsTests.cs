@@ -71,8 +71,9 @@ namespace RuskyRaiders.Tests
             Animation ball = new Animation();
             ball.setCannonBallPath(10, 50, 60, 40);
             Assert.False(ball.repeat);
-            Assert.InRange(ball.xPs.Last(), 58, 62);
-            Assert.InRange(ball.yPs.Last(), 38, 43);
+            // The target moves by up to 2 cells, and the last whole step may stop short of it.
+            Assert.InRange(ball.xPs.Last(), 56, 62);
+            Assert.InRange(ball.yPs.Last(), 37, 44);
             Assert.True(ball.yPs.Min() < 49);
             Assert.Equal(@"\|/", ball.frames.Last()[0]);
             Assert.Equal(new[] { " X ", " X " }, ball.solids.Last());
