@@ -20,7 +20,7 @@ namespace RuskyRaiders.Tests
             Assert.Contains("\"127.0.0.1\"", File.ReadAllText(Path.Combine(Folder.Bin, "RuskyRaiders.exe.config")));
             tmux("-f /dev/null new-session -d -s " + session + " -x 120 -y 60");
             tmux("set -t " + session + " status off");
-            File.WriteAllText("start", "MONO_IOMAP=all mono " + Path.Combine(Folder.Bin, "RuskyRaiders.exe") + "; echo GAME$((1+1))ENDED\n");
+            File.WriteAllText("start", "echo $$ > pid; MONO_IOMAP=all mono " + Path.Combine(Folder.Bin, "RuskyRaiders.exe") + "; echo GAME$((1+1))ENDED\n");
             Keys("\"cd " + folder.Path + "; sh start\"", "Enter");
             WaitFor("-- Start Game --", 60);
         }
@@ -69,6 +69,7 @@ namespace RuskyRaiders.Tests
 
         public void Dispose()
         {
+            Process.Start("pkill", "-P " + File.ReadAllText("pid").Trim()).WaitForExit();
             tmux("kill-session -t " + session);
             Thread.Sleep(500);
             folder.Dispose();

@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Graphics;
+using Menus;
+using Xunit;
+
+namespace RuskyRaiders.Tests
+{
+    public class GameTests : IDisposable
+    {
+        readonly Folder folder = new Folder();
+
+        public void Dispose()
+        {
+            folder.Dispose();
+        }
+
+        static GameLayer[] create()
+        {
+            GameLayer[] menu = Program.createMenus();
+            ((HighScore)menu[4]).getScores.Join();
+            return menu;
+        }
+
+        [Fact]
+        public void CreateMenusBuildsTheEightLayersInTheirFixedOrder()
+        {
+            GameLayer[] menu = create();
+            Assert.Equal(new[] { typeof(MainMenu), typeof(Game), typeof(Options), typeof(Tutorial), typeof(HighScore), typeof(QuitSplash), typeof(LevelBegin), typeof(LevelComplete) }, menu.Select(l => l.GetType()));
+            Assert.Equal(1, menu[0].msg.nextLayerIndex);
+            Assert.NotEmpty(MainMenu.animations);
+        }
+
+        [Fact]
+        public void HitsScoreTheBallsPointsAndTheThirdSinksTheBoat()
+        {
+            Program.menu = create();
+            Game game = (Game)Program.menu[1];
+            game.level = 2;
+            Flags.Call(game, "setLevel", 2);
+            List<Sprite> enemies = (List<Sprite>)typeof(Game).GetField("enemies", Flags.Instance).GetValue(game);
+            List<Animation> balls = (List<Animation>)typeof(Game).GetField("balls", Flags.Instance).GetValue(game);
+            Sprite target = enemies[0];
+            for (int shot = 1; shot <= 3; shot++)
+            {
+                Animation ball = new Animation { solid = new[] { "X" }, points = 10, xP = target.xP + 8, yP = target.yP + 3 };
+                balls.Add(ball);
+                Flags.Call(game, "cannonballCheck");
+                Assert.True(ball.disabled);
+                Assert.Empty(balls);
+                Assert.Equal(10 * shot + (shot == 3 ? 25 : 0), game.totalscore.totalpts);
+            }
+            Assert.Equal(new[] { 3, 55, 1, 1 }, new[] { game.levelscore.hits, game.levelscore.totalpts, game.levelscore.boats, game.levelscore.russians });
+            Assert.True(target.disabled);
+            Assert.False(enemies[1].disabled);
+        }
+
+        static Game.alldata scores(int fired, int hits, int points)
+        {
+            return new Game.alldata
+            {
+                lev = new Game.score { fired = fired, hits = hits, totalpts = points },
+                tot = new Game.score { fired = fired, hits = hits, totalpts = points }
+            };
+        }
+
+        [Fact]
+        public void ResultsAddTheAccuracyRampageAndTimeBonuses()
+        {
+            Program.menu = new GameLayer[8];
+            Program.menu[1] = new Game { time = 4 };
+            LevelComplete results = new LevelComplete();
+            Action<Game.alldata, int> show = (data, level) =>
+            {
+                typeof(GameLayer).GetField("buffer", Flags.Instance).SetValue(results, new Layer());
+                Flags.Call(results, "printScore", data, level);
+            };
+
+            Game.alldata perfect = scores(3, 3, 55);
+            show(perfect, 1);
+            Assert.Equal(new[] { 105, 155 }, new[] { perfect.lev.totalpts, perfect.tot.totalpts });
+
+            Game.alldata rampage = scores(45, 10, 100);
+            show(rampage, 3);
+            Assert.Equal(new[] { 145, 145 }, new[] { rampage.lev.totalpts, rampage.tot.totalpts });
+
+            Game.alldata last = scores(5, 4, 40);
+            show(last, 20);
+            Assert.Equal(new[] { 40, 1040 }, new[] { last.lev.totalpts, last.tot.totalpts });
+        }
+    }
+}
