@@ -52,14 +52,18 @@ namespace RuskyRaiders.Tests
                 screen.WaitFor("Enable PC Speaker");
                 Thread.Sleep(500);
                 Assert.Equal('X', screen.Line("Mute (toggle")[2]);
-                screen.Keys("Space", "Down", "Space");
+                screen.Keys("Space");
                 Thread.Sleep(800);
                 // No sound card here, so the speaker row keeps its X.
                 Assert.Equal('X', screen.Line("Enable PC Speaker")[2]);
-                Assert.Equal(' ', screen.Line("Mute (toggle")[2]);
+                // Unmuted, Mono's Console.Beep writes to the terminal from the player's thread and
+                // may garble text, so the mute box is read by its place and muted again at once.
+                screen.Keys("Down", "Space");
+                Thread.Sleep(300);
+                Assert.Equal(' ', screen.Lines()[6][2]);
                 screen.Keys("Right");
                 Thread.Sleep(800);
-                Assert.Equal('X', screen.Line("Mute (toggle")[2]);
+                Assert.Equal('X', screen.Lines()[6][2]);
                 screen.Keys("Escape");
                 screen.WaitFor("-- Start Game --");
 
