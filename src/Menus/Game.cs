@@ -615,6 +615,7 @@ namespace Menus
             balls = new List<Animation>();
             enemies = new List<Sprite>();
             subs = new List<Sub>();
+            boatToFire = null;
             buffer = new Layer();
             resetLevelScore();
             cursor1 = new Still("Graphics\\Library\\Cursor2", 40, 4);

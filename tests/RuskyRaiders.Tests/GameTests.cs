@@ -56,6 +56,21 @@ namespace RuskyRaiders.Tests
             Assert.False(enemies[1].disabled);
         }
 
+        [Fact]
+        public void ANewLevelPicksItsShooterAmongItsOwnEnemies()
+        {
+            Program.menu = create();
+            Game game = (Game)Program.menu[1];
+            game.level = 9;
+            for (int attempt = 0; attempt < 2; attempt++)
+            {
+                Flags.Call(game, "setLevel", 9);
+                Flags.Call(game, "fireZeMissles");
+            }
+            List<Sprite> enemies = (List<Sprite>)typeof(Game).GetField("enemies", Flags.Instance).GetValue(game);
+            Assert.Contains(typeof(Game).GetField("boatToFire", Flags.Instance).GetValue(game), enemies);
+        }
+
         static Game.alldata scores(int fired, int hits, int points)
         {
             return new Game.alldata
@@ -75,6 +90,10 @@ namespace RuskyRaiders.Tests
             {
                 typeof(GameLayer).GetField("buffer", Flags.Instance).SetValue(results, new Layer());
                 Flags.Call(results, "printScore", data, level);
+                // Each bonus picture covers the words it is drawn over.
+                List<Sprite> items = ((Layer)typeof(GameLayer).GetField("buffer", Flags.Instance).GetValue(results)).items;
+                foreach (Animation picture in items.OfType<Animation>())
+                    Assert.StartsWith(picture.image[0], items.OfType<Still>().Single(s => s.xP == picture.xP).image[8]);
             };
 
             Game.alldata perfect = scores(3, 3, 55);

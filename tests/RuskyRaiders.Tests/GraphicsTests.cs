@@ -94,6 +94,8 @@ namespace RuskyRaiders.Tests
             Assert.Equal(new[] { 60, 59 }, far.xPs.Take(2));
             Assert.Equal(23, far.yPs[0]);
             Assert.Equal(new[] { "XXX" }, far.solid);
+            // The explosion at its end is drawn with the torpedo's transparent character.
+            Assert.Equal(new Animation(@"Graphics\Library\Explosion1").transparencyKey, far.transparencyKey);
         }
 
         [Fact]
