@@ -88,10 +88,11 @@ namespace RuskyRaiders.Tests
             LevelComplete results = new LevelComplete();
             Action<Game.alldata, int> show = (data, level) =>
             {
-                typeof(GameLayer).GetField("buffer", Flags.Instance).SetValue(results, new Layer());
+                Layer buffer = new Layer();
+                typeof(GameLayer).GetField("buffer", Flags.Instance).SetValue(results, buffer);
                 Flags.Call(results, "printScore", data, level);
                 // Each bonus picture covers the words it is drawn over.
-                List<Sprite> items = ((Layer)typeof(GameLayer).GetField("buffer", Flags.Instance).GetValue(results)).items;
+                List<Sprite> items = buffer.items;
                 foreach (Animation picture in items.OfType<Animation>())
                     Assert.StartsWith(picture.image[0], items.OfType<Still>().Single(s => s.xP == picture.xP).image[8]);
             };
