@@ -81,7 +81,7 @@ namespace RuskyRaiders.Tests
         }
 
         [Fact]
-        public void ATorpedoRefusesToLaunchNearTheEdge()
+        public void ATorpedoLaunchesAwayFromTheEdgeAndExplodesInItsOwnKey()
         {
             Animation near = new Animation(@"Graphics\Library\torp_L", 10, 20);
             near.flipped = true;
