@@ -95,10 +95,10 @@ namespace Graphics
                             for (int k = 0; k < i.image[j].Length; k++)
                             {
                                 char t = (i.image[j].ToCharArray(k, 1)[0]);
-                                // Transparent characters and cells off the buffer are skipped, so
+                                // Transparent characters and cells off the grid are skipped, so
                                 // sprites can be partly off screen.
                                 if (((i.hasTransparency && t != i.transparencyKey) || !(i.hasTransparency))
-                                    && ((i.xP + k < Console.BufferWidth && i.xP + k > -1) && i.yP + j < Console.BufferHeight) && i.yP + j > -1)
+                                    && ((i.xP + k < w && i.xP + k > -1) && i.yP + j < h) && i.yP + j > -1)
                                 {
                                     image[i.xP + k, i.yP + j] = t;
                                     if (i.hasColor) 
@@ -177,6 +177,8 @@ namespace Graphics
                         temp = new pObj();
                     }
                 }
+            // A run that reaches the last cell has no unchanged cell after it to end it.
+            if (temp.s.Length > 0) printQueue.Add(temp);
         }
         public class pObj
         {

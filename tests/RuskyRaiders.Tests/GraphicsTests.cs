@@ -125,6 +125,23 @@ namespace RuskyRaiders.Tests
         }
 
         [Fact]
+        public void ALayerQueuesARunThatEndsAtTheLastCellAndSkipsCellsOffItsGrid()
+        {
+            // A 4x2 grid in a larger console, as when the console grows after the layer is built.
+            Layer layer = new Layer();
+            typeof(Layer).GetField("w", Flags.Instance).SetValue(layer, 4);
+            typeof(Layer).GetField("h", Flags.Instance).SetValue(layer, 2);
+            layer.image = new char[4, 2];
+            layer.Bcolor = new char[4, 2];
+            layer.Fcolor = new char[4, 2];
+            layer.add(new Word("ab", 2, 1));
+            layer.add(new Word("c", 4, 0));
+            layer.readyPrint();
+            Layer.pObj run = Assert.Single(layer.printQueue);
+            Assert.Equal(new object[] { 2, 1, "ab" }, new object[] { run.x, run.y, run.s });
+        }
+
+        [Fact]
         public void ASubLoopsBackToItsStartAndDivesAndSurfaces()
         {
             Sub sub = new Sub(100, 52, false);
