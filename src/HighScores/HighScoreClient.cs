@@ -198,10 +198,11 @@ namespace HighScores
             }
         }//Just for SP4...........
         /// <summary>
-        /// Appends to a shared static list; the defaults have hits = boats * 3 and zero misses.
+        /// Refills a shared static list; the defaults have hits = boats * 3 and zero misses.
         /// </summary>
         private static void setDefaults()
         {
+            defaults.Clear();
             //pts,boats,time,name
             defaults.Add(new Score(10000, 10, 0, "Chuck Norris"));
             defaults.Add(new Score(9000, 9, 0, "Jesus"));

@@ -78,6 +78,7 @@ namespace RuskyRaiders.Tests
             folder.StartServer();
             add("Someone", 20000);
             HighScoreClient.resetHighScores();
+            HighScoreClient.resetHighScores();
             string[] rows = HighScoreClient.getHighScores();
             Assert.Equal(10, rows.Length);
             Assert.StartsWith("  1     Chuck Norris         10000", rows[0]);
