@@ -539,10 +539,11 @@ namespace Menus
                 }
                 else
                 {
+                    bool wasFiring = fire; int max = fireMax, min = fireMin;
                     reset();
-                    // Otherwise the same level is kept for a retry, but totals and timer are
-                    // reset.
-                    level = lev;
+                    // Otherwise the same level is kept for a retry with its enemy fire, but totals
+                    // and timer are reset.
+                    level = lev; fire = wasFiring; fireMax = max; fireMin = min;
                     return true;
                 }
             }
@@ -571,8 +572,8 @@ namespace Menus
             fireCt = Math.Max(0, fireCt - 1);
             Random r = new Random();
             if (enemies.Count == 0) return;
-            if (boatToFire == null) boatToFire = enemies[r.Next(enemies.Count - 1)];
-            if (boatToFire.disabled) boatToFire = enemies[r.Next(enemies.Count - 1)];
+            if (boatToFire == null) boatToFire = enemies[r.Next(enemies.Count)];
+            if (boatToFire.disabled) boatToFire = enemies[r.Next(enemies.Count)];
 
             if (fireCt == 0)
             {
@@ -589,7 +590,7 @@ namespace Menus
                         // 150 it is 100. With 10 enemies and 150 it would be 30, raised to fireMin
                         // (70 by default).
                         fireCt = Math.Max(2 * r.Next(fireMin, fireMax) / enemies.Count, fireMin);
-                        boatToFire = enemies[r.Next(enemies.Count - 1)];
+                        boatToFire = enemies[r.Next(enemies.Count)];
                     }
                 }
                 else if (boatToFire._path.Contains("Boat"))
@@ -601,7 +602,7 @@ namespace Menus
                             balls.Add((Animation)buffer.items[buffer.items.Count - 1]);
 
                     fireCt = Math.Max(2 * r.Next(fireMin, fireMax) / enemies.Count, fireMin);
-                    boatToFire = enemies[r.Next(enemies.Count - 1)];
+                    boatToFire = enemies[r.Next(enemies.Count)];
                 }
             }
 
@@ -700,7 +701,7 @@ namespace Menus
                     break;
                 case 8:
                     // Enemy fire is switched on here and stays on for every later level until
-                    // reset clears it.
+                    // the game is over.
                     fire = true; 
                     boat = new Still("Graphics\\Library\\Boats\\Boat_USA_R", 2, 2);
                     Sub sub1 = new Sub(100, 52, false);
@@ -823,7 +824,8 @@ namespace Menus
                     b30.health = 3; b30.points = 25; enemies.Add(b30);
                     Sprite b31 = new Still("Graphics\\Library\\Boats\\Boat_Russian_L", 90, 35);
                     b31.health = 3; b31.points = 25; enemies.Add(b31);
-                    // fireMin and fireMax set here carry into the following levels until reset.
+                    // fireMin and fireMax set here carry into the following levels until the game
+                    // is over.
                     fireMax = 250; fireMin = 20;
                     buffer.add(boat);
                     foreach (Sprite s in enemies)

@@ -135,6 +135,13 @@ namespace Menus
             }
             else if (scores.lev.fired > 30)
                 tmp.image[8] = "RAMPAGE Bonus!" + "     ".Substring(Convert.ToString(scores.lev.fired).Length) + "+" + scores.lev.fired;
+            // More than 30 shots adds a point for each shot to both totals, before their Points
+            // rows are written.
+            if (scores.lev.fired > 30)
+            {
+                scores.lev.totalpts += scores.lev.fired;
+                scores.tot.totalpts += scores.lev.fired;
+            }
 
             // Each label is padded so the numbers end in the same column; padding lengths change
             // with the label length.
@@ -200,11 +207,8 @@ namespace Menus
                 buffer.add(new Animation(@"Graphics\Library\bonus", 27, 14));
             if (scores.lev.fired == scores.lev.hits && scores.lev.hits > 0)
                 buffer.add(new Animation(@"Graphics\Library\bonus", 1, 14));
-            if (scores.lev.fired > 40)
-            { buffer.add(new Animation(@"Graphics\Library\bonus2", 1, 14));
-                scores.lev.totalpts += scores.lev.fired;
-                scores.tot.totalpts += scores.lev.fired;
-            }
+            if (scores.lev.fired > 30)
+                buffer.add(new Animation(@"Graphics\Library\bonus2", 1, 14));
             if (level == 20 && ((Game)Program.menu[1]).time > 0)
             {
                 buffer.add(new Animation(@"Graphics\Library\bonus3", 27, 14));

@@ -68,7 +68,41 @@ namespace RuskyRaiders.Tests
                 Flags.Call(game, "fireZeMissles");
             }
             List<Sprite> enemies = (List<Sprite>)typeof(Game).GetField("enemies", Flags.Instance).GetValue(game);
-            Assert.Contains(typeof(Game).GetField("boatToFire", Flags.Instance).GetValue(game), enemies);
+            System.Reflection.FieldInfo shooter = typeof(Game).GetField("boatToFire", Flags.Instance);
+            Assert.Contains(shooter.GetValue(game), enemies);
+
+            // The last enemy is picked too.
+            Assert.Contains(enemies.Last(), Enumerable.Range(0, 100).Select(i =>
+            {
+                shooter.SetValue(game, null);
+                Flags.Call(game, "fireZeMissles");
+                return shooter.GetValue(game);
+            }));
+        }
+
+        class ChooseContinue : GameLayer
+        {
+            public override void runLayer(LayerArgs sender)
+            {
+                sender.nextLayerIndex = 1;
+            }
+        }
+
+        [Fact]
+        public void ARetriedLevelKeepsItsEnemyFireAndFireRate()
+        {
+            Program.menu = create();
+            // The briefing passes, and on the results screen the player chooses Continue.
+            Program.menu[6] = Program.menu[7] = new ChooseContinue();
+            Game game = (Game)Program.menu[1];
+            Flags.Call(game, "setLevel", 8);
+            Flags.Call(game, "setLevel", 18);
+            game.level = 19;
+            game.time = 0;
+            Assert.True((bool)Flags.Call(game, "inctimer"));
+            Assert.Equal(19, game.level);
+            Assert.Equal(true, typeof(Game).GetField("fire", Flags.Instance).GetValue(game));
+            Assert.Equal(10, typeof(Game).GetField("fireMin", Flags.Instance).GetValue(game));
         }
 
         static Game.alldata scores(int fired, int hits, int points)
@@ -95,15 +129,18 @@ namespace RuskyRaiders.Tests
                 List<Sprite> items = buffer.items;
                 foreach (Animation picture in items.OfType<Animation>())
                     Assert.StartsWith(picture.image[0], items.OfType<Still>().Single(s => s.xP == picture.xP).image[8]);
+                // The Points rows show the totals with every bonus added.
+                Assert.EndsWith(" " + data.lev.totalpts, items.OfType<Still>().Single(s => s.xP == 1).image[9]);
+                Assert.EndsWith(" " + data.tot.totalpts, items.OfType<Still>().Single(s => s.xP == 27).image[9]);
             };
 
             Game.alldata perfect = scores(3, 3, 55);
             show(perfect, 1);
             Assert.Equal(new[] { 105, 155 }, new[] { perfect.lev.totalpts, perfect.tot.totalpts });
 
-            Game.alldata rampage = scores(45, 10, 100);
+            Game.alldata rampage = scores(35, 10, 100);
             show(rampage, 3);
-            Assert.Equal(new[] { 145, 145 }, new[] { rampage.lev.totalpts, rampage.tot.totalpts });
+            Assert.Equal(new[] { 135, 135 }, new[] { rampage.lev.totalpts, rampage.tot.totalpts });
 
             Game.alldata last = scores(5, 4, 40);
             show(last, 20);
