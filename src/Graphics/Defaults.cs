@@ -87,6 +87,7 @@ namespace Graphics
                     value[num] = sr.ReadLine();
                     num++;
                 }
+                sr.Close();
                 return value;
             }
             catch (Exception) { }

@@ -115,7 +115,7 @@ namespace Menus
                         buffer.print();
                     }
                 }
-                else if (lastfetch.Elapsed.Seconds > 10) //time expired, need to refetch
+                else if (lastfetch.Elapsed.TotalSeconds > 10) //time expired, need to refetch
                 {
                     cursor1.yP = 57;
                     cursor2.yP = 58;

@@ -118,7 +118,7 @@ namespace Menus
                         while (Console.KeyAvailable)
                             Console.ReadKey(true);
 
-                        Program.name = Console.ReadLine();
+                        Program.name = Console.ReadLine() ?? "";
                         Console.SetCursorPosition(5, 30);
                         // Blanks 12 rows to wipe the echoed input and the previous prompt.
                         Console.Write(mesg + mesg + mesg + mesg + mesg + mesg + mesg + mesg + mesg + mesg + mesg + mesg);

@@ -21,6 +21,7 @@ namespace Menus
         /// The title is drawn once per run, apart from the buffer redrawn every frame.
         /// </summary>
         protected Layer staticBuffer =new Layer();
+        Word continueLabel = new Word(" -- Continue -- ", 52, 28);
         public MainMenu()
         {
             buffer = new Layer();
@@ -40,9 +41,10 @@ namespace Menus
 
         public override void runLayer(LayerArgs sender)
         {
-            // Shown over "Start Game" at the same spot once the game has gone past level 1.
+            // Shown over "Start Game" at the same spot while the game is past level 1.
+            buffer.remove(continueLabel);
             if (((Game)Program.menu[1]).level > 1)
-                buffer.add(new Word(" -- Continue -- ", 52, 28));
+                buffer.add(continueLabel);
             msg.dataI = 1;
             Console.Clear();
             buffer.image = new char[120, 60];

@@ -102,7 +102,7 @@ namespace Sound
             {
                 // Outside the range that Console.Beep accepts, the note's length is still waited
                 // out so that timing is kept.
-                if (freq <= 37 || freq >= 32767)//won't work if freq or dur are too high...
+                if (freq < 37 || freq > 32767)//won't work if freq or dur are too high...
                     Thread.Sleep(dur);
                 else
                     Console.Beep(freq, dur);
