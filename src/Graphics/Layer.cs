@@ -32,14 +32,14 @@ namespace Graphics
             items.Add(s);
         }
         public void add(ICollection<Sprite> collection)
-        { foreach (Object i in collection) add((Sprite)i); }
+        { foreach (Sprite i in collection) add(i); }
 
         public void remove(Sprite s)
         {
             if (items.Count > 0) items.Remove(s);
         }
         public void remove(ICollection<Sprite> collection)
-        { foreach (Object i in collection) remove((Sprite)i); }
+        { foreach (Sprite i in collection) remove(i); }
 
         public void readyPrint()
         {
@@ -57,14 +57,12 @@ namespace Graphics
         }
         public void print()
         {
-            pObj current;
             // Every run is written on top of the default colours. A coloured run sets its own
             // colours and then resets them.
             if (!(Defaults.defaultBackground == Console.BackgroundColor)) Console.BackgroundColor = Defaults.defaultBackground;
             if (!(Defaults.defaultForeground == Console.ForegroundColor)) Console.ForegroundColor = Defaults.defaultForeground;
-            foreach (pObj pO in printQueue)
+            foreach (pObj current in printQueue)
             {
-                current = (pObj)pO;
                 Console.SetCursorPosition(current.x, current.y);
                 if (current.color) Console.BackgroundColor = current.b;
                 if (current.color) Console.ForegroundColor = current.f;

@@ -241,7 +241,6 @@ namespace HighScores
                 }
                 catch (Exception) { }
 
-                string[] stringList = new string[0];
                 if (con != null)
                 {
                     //refreshing list...
@@ -300,7 +299,6 @@ namespace HighScores
             }
             catch (Exception) { }
 
-            string[] stringList = new string[0];
             // Writes nothing when the server can't be reached. The dt sort compares the text, not
             // real dates.
             if (con != null)

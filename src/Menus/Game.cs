@@ -272,7 +272,7 @@ namespace Menus
                     if (s.yP + 1 < 60 - s.image.Length)
                     {
                         s.yP++;
-                        if (s.collision((ICollection<Sprite>)buffer.items) != null) s.yP--;
+                        if (s.collision(buffer.items) != null) s.yP--;
                         else if (s.Equals(boat))
                         {
                             cursor1.yP = Math.Min(cursor1.yP + 1, 57);
@@ -284,7 +284,7 @@ namespace Menus
                     if (s.yP - 1 > 0)
                     {
                         s.yP--;
-                        if (s.collision((ICollection<Sprite>)buffer.items) != null) s.yP++;
+                        if (s.collision(buffer.items) != null) s.yP++;
                         else if (s.Equals(boat))
                         {
                             cursor1.yP = Math.Max(cursor1.yP - 1, 0);
@@ -297,7 +297,7 @@ namespace Menus
                 if (s.xP + 1 < 120 - s.image[0].Length)
                 {
                     s.xP++;
-                    if (s.collision((ICollection<Sprite>)buffer.items) != null) s.xP--;
+                    if (s.collision(buffer.items) != null) s.xP--;
                     else { 
                         // A horizontal move swaps to the right- or left-facing image, which also
                         // decides which way a boat later counts as forward.
@@ -311,7 +311,7 @@ namespace Menus
                 if (s.xP - 1 > 0)
                 {
                     s.xP--;
-                    if (s.collision((ICollection<Sprite>)buffer.items) != null) s.xP++;
+                    if (s.collision(buffer.items) != null) s.xP++;
 
                     else {
                         s.changeImage(!s.flipped, s._path + "_L");

@@ -14,14 +14,8 @@ namespace Menus
         {
             buffer = new Graphics.Layer();
             buffer.add(new Word(" 'NY and Moscow' by Lee Harlow ", 89, 59));
-            Still temp1 = new Still("Graphics\\Library\\NY");
-            temp1.xP = 3;
-            temp1.yP = 40;
-            Still temp2 = new Still("Graphics\\Library\\Moscow");
-            temp2.xP = 65;
-            temp2.yP = 40;
-            buffer.add(temp2);
-            buffer.add(temp1);
+            buffer.add(new Still("Graphics\\Library\\Moscow", 65, 40));
+            buffer.add(new Still("Graphics\\Library\\NY", 3, 40));
             buffer.add(new Word("-------------------------------------------------", 0, 58));
             buffer.add(new Word("Press any key to quit, or Backspace to return...", 0, 59));
         }
