@@ -22,88 +22,88 @@ namespace Graphics
             // Each boat has two animations, one per facing. At any moment one of them is parked at
             // (-20, -20) off screen, so every setPath on one must be matched by an off-screen
             // setPath of the same length on the other.
-            Animation US_md5 = new Animation(@"Graphics\Library\Boats\Boat_USA_R");
-            Animation US_dm5 = new Animation(@"Graphics\Library\Boats\Boat_USA_L");
-            setPath(-20, 50, 30, 50, 45, US_md5);//off screen to on screen
-            setPath(-20, -20, -20, -20, 45, US_dm5);
-            setPath(30, 51, 5, 51, 25, US_dm5);//bop in
-            setPath(-20, -20, -20, -20, 25, US_md5);
-            setPath(5, 52, 10, 52, 5, US_md5);//bop out
-            setPath(10, 52, 10, 52, 40, US_md5);//stop
-            setPath(-20, -20, -20, -20, 45, US_dm5);
-            setPath(10, 52, 70, 52, 60, US_md5);//travel to center
-            setPath(70, 52, 90, 52, 30, US_md5);//go back
-            setPath(-20, -20, -20, -20, 90, US_dm5);
-            setPath(90, 51, 70, 49, 80, US_dm5);//travel to center
-            setPath(-20, -20, -20, -20, 80, US_md5);//wait for chance
-            setPath(70, 49, 94, 48, 90, US_md5);//travel to french boat
-            setPath(-20, -20, -20, -20, 90, US_dm5);
-            setPath(94, 48, 94, 48, 30, US_dm5);//go in and back
-            setPath(-20, -20, -20, -20, 30, US_md5);//wait for rus submarine
-            setPath(94, 48, -20, 53, 70, US_dm5);
-            setPath(-20, -20, -20, -20, 70, US_md5);//wait for chance
-            setPath(-20, -20, -20, -20, 30, US_md5);//wait for release
-            setPath(-20, -20, -20, -20, 30, US_dm5);//wait for release
-            setPath(30, 62, 40, 53, 70, US_md5);//go to center
-            setPath(-20, -20, -20, -20, 70, US_dm5);//wait for chance
-            setPath(40, 53, 40, 53, 50, US_md5);//do something
-            setPath(-20, -20, -20, -20, 50, US_dm5);//wait for md5 end
-            setPath(40, 53, 5, 46, 20, US_dm5);//go to medium
-            setPath(-20, -20, -20, -20, 20, US_md5);
-            setPath(5, 46, 40, 49, 20, US_md5);//return
-            setPath(-20, -20, -20, -20, 20, US_dm5);//wait for md5end
-            setPath(40, 50, 7, 55, 20, US_dm5);//slow only
-            setPath(-20, -20, -20, -20, 20, US_md5);
-            setPath(7, 55, 48, 43, 20, US_md5);//slow only
-            setPath(-20, -20, -20, -20, 20, US_dm5);//wait for md5end
-            setPath(48, 43, 12, 50, 20, US_dm5);//slow only
-            setPath(-20, -20, -20, -20, 20, US_md5);
-            setPath(12, 50, 32, 51, 20, US_md5);
-            setPath(-20, -20, -20, -20, 20, US_dm5);
-            setPath(32, 51, 52, 52, 30, US_md5);//come back
-            setPath(-20, -20, -20, -20, 30, US_dm5);
-            setPath(52, 52, 52, 52, 50, US_md5);//done
-            setPath(-20, -20, -20, -20, 50, US_dm5);
-            setPath(52, 52, -20, 47, 40, US_dm5);//go off screen to side
-            setPath(-20, -20, -20, -20, 40, US_md5);
-            setPath(-20, -20, -20, -20, 400, US_md5);
-            setPath(-20, -20, -20, -20, 400, US_dm5);
+            Animation usRight = new Animation(@"Graphics\Library\Boats\Boat_USA_R");
+            Animation usLeft = new Animation(@"Graphics\Library\Boats\Boat_USA_L");
+            setPath(-20, 50, 30, 50, 45, usRight);//off screen to on screen
+            setPath(-20, -20, -20, -20, 45, usLeft);
+            setPath(30, 51, 5, 51, 25, usLeft);//bop in
+            setPath(-20, -20, -20, -20, 25, usRight);
+            setPath(5, 52, 10, 52, 5, usRight);//bop out
+            setPath(10, 52, 10, 52, 40, usRight);//stop
+            setPath(-20, -20, -20, -20, 45, usLeft);
+            setPath(10, 52, 70, 52, 60, usRight);//travel to center
+            setPath(70, 52, 90, 52, 30, usRight);//go back
+            setPath(-20, -20, -20, -20, 90, usLeft);
+            setPath(90, 51, 70, 49, 80, usLeft);//travel to center
+            setPath(-20, -20, -20, -20, 80, usRight);//wait for chance
+            setPath(70, 49, 94, 48, 90, usRight);//travel to french boat
+            setPath(-20, -20, -20, -20, 90, usLeft);
+            setPath(94, 48, 94, 48, 30, usLeft);//go in and back
+            setPath(-20, -20, -20, -20, 30, usRight);//wait for rus submarine
+            setPath(94, 48, -20, 53, 70, usLeft);
+            setPath(-20, -20, -20, -20, 70, usRight);//wait for chance
+            setPath(-20, -20, -20, -20, 30, usRight);//wait for release
+            setPath(-20, -20, -20, -20, 30, usLeft);//wait for release
+            setPath(30, 62, 40, 53, 70, usRight);//go to center
+            setPath(-20, -20, -20, -20, 70, usLeft);//wait for chance
+            setPath(40, 53, 40, 53, 50, usRight);//do something
+            setPath(-20, -20, -20, -20, 50, usLeft);//wait for usRight to end
+            setPath(40, 53, 5, 46, 20, usLeft);//go to medium
+            setPath(-20, -20, -20, -20, 20, usRight);
+            setPath(5, 46, 40, 49, 20, usRight);//return
+            setPath(-20, -20, -20, -20, 20, usLeft);//wait for usRight to end
+            setPath(40, 50, 7, 55, 20, usLeft);//slow only
+            setPath(-20, -20, -20, -20, 20, usRight);
+            setPath(7, 55, 48, 43, 20, usRight);//slow only
+            setPath(-20, -20, -20, -20, 20, usLeft);//wait for usRight to end
+            setPath(48, 43, 12, 50, 20, usLeft);//slow only
+            setPath(-20, -20, -20, -20, 20, usRight);
+            setPath(12, 50, 32, 51, 20, usRight);
+            setPath(-20, -20, -20, -20, 20, usLeft);
+            setPath(32, 51, 52, 52, 30, usRight);//come back
+            setPath(-20, -20, -20, -20, 30, usLeft);
+            setPath(52, 52, 52, 52, 50, usRight);//done
+            setPath(-20, -20, -20, -20, 50, usLeft);
+            setPath(52, 52, -20, 47, 40, usLeft);//go off screen to side
+            setPath(-20, -20, -20, -20, 40, usRight);
+            setPath(-20, -20, -20, -20, 400, usRight);
+            setPath(-20, -20, -20, -20, 400, usLeft);
 
-            animations.Add(US_md5);
-            animations.Add(US_dm5);
+            animations.Add(usRight);
+            animations.Add(usLeft);
             Console.CursorLeft -= 2;
             Console.Write("15%");
-            Animation RF_dm5 = new Animation(@"Graphics\Library\Boats\Boat_Russian_L");
-            Animation RF_md5 = new Animation(@"Graphics\Library\Boats\Boat_Russian_R");
-            setPath(120, 52, 94, 50, 55, RF_dm5);
-            setPath(-20, -20, -20, -20, 55, RF_md5);
-            setPath(94, 50, 100, 49, 30, RF_md5);
-            setPath(-20, -20, -20, -20, 30, RF_dm5);
-            setPath(100, 49, 100, 49, 30, RF_dm5);
-            setPath(-20, -20, -20, -20, 30, RF_md5);
+            Animation russianLeft = new Animation(@"Graphics\Library\Boats\Boat_Russian_L");
+            Animation russianRight = new Animation(@"Graphics\Library\Boats\Boat_Russian_R");
+            setPath(120, 52, 94, 50, 55, russianLeft);
+            setPath(-20, -20, -20, -20, 55, russianRight);
+            setPath(94, 50, 100, 49, 30, russianRight);
+            setPath(-20, -20, -20, -20, 30, russianLeft);
+            setPath(100, 49, 100, 49, 30, russianLeft);
+            setPath(-20, -20, -20, -20, 30, russianRight);
 
             // The remainder of the frames is padded with off-screen positions up to the 1265-frame
             // total.
-            setPath(-20, -20, -20, -20, 1265 - RF_dm5.xPs.Count, RF_dm5);
-            setPath(-20, -20, -20, -20, 1265 - RF_md5.xPs.Count, RF_md5);
-            animations.Add(RF_dm5);
-            animations.Add(RF_md5);
-            Animation RF_dm5_sink = new Animation(@"Graphics\Library\Boats\Boat_Russian_L_Sink");
-            RF_dm5_sink.repeat = true;
+            setPath(-20, -20, -20, -20, 1265 - russianLeft.xPs.Count, russianLeft);
+            setPath(-20, -20, -20, -20, 1265 - russianRight.xPs.Count, russianRight);
+            animations.Add(russianLeft);
+            animations.Add(russianRight);
+            Animation russianLeftSink = new Animation(@"Graphics\Library\Boats\Boat_Russian_L_Sink");
+            russianLeftSink.repeat = true;
             // The sinking animation repeats, so its path, wait and padding must add up to 1265
             // entries in total.
-            setPath(100, 49, 100, 49, RF_dm5_sink.frames.Count, RF_dm5_sink);
-            setFramesWait(105, RF_dm5_sink);
-            setFramesPath(150, 80, 150, 80, 1265 - RF_dm5_sink.frames.Count, RF_dm5_sink);
-            animations.Add(RF_dm5_sink);
+            setPath(100, 49, 100, 49, russianLeftSink.frames.Count, russianLeftSink);
+            setFramesWait(105, russianLeftSink);
+            setFramesPath(150, 80, 150, 80, 1265 - russianLeftSink.frames.Count, russianLeftSink);
+            animations.Add(russianLeftSink);
             Console.CursorLeft -= 3;
             Console.Write("30%");
-            Animation FR_dm5 = new Animation(@"Graphics\Library\Boats\Boat_French_L");
-            Animation FR_md5 = new Animation(@"Graphics\Library\Boats\Boat_French_R");
-            setPath(-20, -20, -20, -20, 285, FR_dm5);
-            setPath(-20, -20, -20, -20, 285, FR_md5);
-            setPath(40, 60, 20, 50, 90, FR_dm5);
-            setPath(-20, -20, -20, -20, 90, FR_md5);
+            Animation frenchLeft = new Animation(@"Graphics\Library\Boats\Boat_French_L");
+            Animation frenchRight = new Animation(@"Graphics\Library\Boats\Boat_French_R");
+            setPath(-20, -20, -20, -20, 285, frenchLeft);
+            setPath(-20, -20, -20, -20, 285, frenchRight);
+            setPath(40, 60, 20, 50, 90, frenchLeft);
+            setPath(-20, -20, -20, -20, 90, frenchRight);
             Animation cannon = new Animation();
             cannon.image = new string[1]{"|/"};
             cannon.frames.Add(cannon.image);
@@ -112,59 +112,59 @@ namespace Graphics
             setPath(28, 50, 28, 50, 25, cannon);
             setPath(-20, -20, -20, -20, 865, cannon);
 
-            setPath(20, 50, 20, 50, 15, FR_md5);
-            setPath(-20, -20, -20, -20, 15, FR_dm5);
-            setPath(20, 50, -20, 54, 40, FR_dm5);
-            setPath(-20, -20, -20, -20, 40, FR_md5);
-            setPath(120, 42, 90, 48, 70, FR_dm5);
-            setPath(-20, -20, -20, -20, 70, FR_md5);
-            setPath(90, 48, 100, 49, 60, FR_md5);
-            setPath(-20, -20, -20, -20, 60, FR_dm5);
-            setPath(100, 49, 100, 49, 180, FR_md5);
-            setPath(-20, -20, -20, -20, 180, FR_dm5);
-            setPath(-20, -20, -20, -20, 525, FR_md5);
-            setPath(-20, -20, -20, -20, 525, FR_dm5);
-            Animation FR_md5_sink = new Animation(@"Graphics\Library\Boats\Boat_French_R_Sink");
-            FR_md5_sink.repeat = true;
-            setPath(100, 49, 100, 49, FR_md5_sink.frames.Count, FR_md5_sink);
-            setFramesWait(740, FR_md5_sink);
-            setFramesPath(-20, -20, -20, -20, 1265 - FR_md5_sink.frames.Count, FR_md5_sink);
-            animations.Add(FR_dm5);
-            animations.Add(FR_md5);
+            setPath(20, 50, 20, 50, 15, frenchRight);
+            setPath(-20, -20, -20, -20, 15, frenchLeft);
+            setPath(20, 50, -20, 54, 40, frenchLeft);
+            setPath(-20, -20, -20, -20, 40, frenchRight);
+            setPath(120, 42, 90, 48, 70, frenchLeft);
+            setPath(-20, -20, -20, -20, 70, frenchRight);
+            setPath(90, 48, 100, 49, 60, frenchRight);
+            setPath(-20, -20, -20, -20, 60, frenchLeft);
+            setPath(100, 49, 100, 49, 180, frenchRight);
+            setPath(-20, -20, -20, -20, 180, frenchLeft);
+            setPath(-20, -20, -20, -20, 525, frenchRight);
+            setPath(-20, -20, -20, -20, 525, frenchLeft);
+            Animation frenchRightSink = new Animation(@"Graphics\Library\Boats\Boat_French_R_Sink");
+            frenchRightSink.repeat = true;
+            setPath(100, 49, 100, 49, frenchRightSink.frames.Count, frenchRightSink);
+            setFramesWait(740, frenchRightSink);
+            setFramesPath(-20, -20, -20, -20, 1265 - frenchRightSink.frames.Count, frenchRightSink);
+            animations.Add(frenchLeft);
+            animations.Add(frenchRight);
             animations.Add(cannon);
-            animations.Add(FR_md5_sink);
+            animations.Add(frenchRightSink);
             Console.CursorLeft -= 3;
             Console.Write("45%");
-            Animation S_md5 = new Animation(@"Graphics\Library\Boats\Sub_German_L");
-            Animation S_dm5 = new Animation(@"Graphics\Library\Boats\Sub_German_R");
-            S_md5.repeat = true;
-            S_dm5.repeat = true;
+            Animation subLeft = new Animation(@"Graphics\Library\Boats\Sub_German_L");
+            Animation subRight = new Animation(@"Graphics\Library\Boats\Sub_German_R");
+            subLeft.repeat = true;
+            subRight.repeat = true;
             // The sub runs its frames exactly once along a straight path, then sits off screen
             // until the timeline wraps.
-            setPath(80, 40, 40, 42, S_md5.frames.Count, S_md5);
-            setPath(40, 44, 80, 46, S_dm5.frames.Count, S_dm5);
-            setFramesWait(838, S_md5);
-            setFramesWait(S_md5.frames.Count, S_dm5);
-            setFramesPath(-20, -20, -20, -20, 1265 - S_md5.frames.Count, S_md5);
-            setFramesPath(-20, -20, -20, -20, 1265 - S_dm5.frames.Count, S_dm5);
-            animations.Add(S_md5);
-            animations.Add(S_dm5);
-            Animation torpR = new Animation(@"Graphics\Library\torp_L", 58, 41);
-            Animation torpL = new Animation(@"Graphics\Library\torp_R", 64, 44);
-            torpR.flipped = true;
+            setPath(80, 40, 40, 42, subLeft.frames.Count, subLeft);
+            setPath(40, 44, 80, 46, subRight.frames.Count, subRight);
+            setFramesWait(838, subLeft);
+            setFramesWait(subLeft.frames.Count, subRight);
+            setFramesPath(-20, -20, -20, -20, 1265 - subLeft.frames.Count, subLeft);
+            setFramesPath(-20, -20, -20, -20, 1265 - subRight.frames.Count, subRight);
+            animations.Add(subLeft);
+            animations.Add(subRight);
+            Animation torpLeft = new Animation(@"Graphics\Library\torp_L", 58, 41);
+            Animation torpRight = new Animation(@"Graphics\Library\torp_R", 64, 44);
+            torpLeft.flipped = true;
             // Each torpedo is passed itself as the sub, so the launch point comes from its own
             // position and width.
-            torpR.setTorpedoPath(torpR);
-            torpL.setTorpedoPath(torpL);
-            setFramesWait(940, torpR);
-            setFramesWait(1100, torpL);
-            setFramesPath(-20, -20, -20, -20, 1265 - torpR.frames.Count, torpR);
-            setFramesPath(-20, -20, -20, -20, 1265 - torpL.frames.Count, torpL);
+            torpLeft.setTorpedoPath(torpLeft);
+            torpRight.setTorpedoPath(torpRight);
+            setFramesWait(940, torpLeft);
+            setFramesWait(1100, torpRight);
+            setFramesPath(-20, -20, -20, -20, 1265 - torpLeft.frames.Count, torpLeft);
+            setFramesPath(-20, -20, -20, -20, 1265 - torpRight.frames.Count, torpRight);
             // Repeat is switched on only after setTorpedoPath, which turns it off.
-            torpR.repeat = true;
-            torpL.repeat = true;
-            animations.Add(torpR);
-            animations.Add(torpL);
+            torpLeft.repeat = true;
+            torpRight.repeat = true;
+            animations.Add(torpLeft);
+            animations.Add(torpRight);
             Console.CursorLeft -= 3;
             Console.Write("60%");
             addBall(10, 52, 100, 52, 73);

@@ -93,7 +93,7 @@ namespace Menus
             if (level == 21) { reset(); return; } 
             buffer.image = new char[120, 60];
                 Stopwatch s = new Stopwatch();
-            int _n = 80;
+            int framesLeft = 80;
             while (!quit)
             {
                 // uvbeenhit counts frames left in the stun after the player is hit. While it is
@@ -225,9 +225,10 @@ namespace Menus
                 scoreDis.xP = 119 - Convert.ToString(totalscore.totalpts).Length;
                 scoreDis.image[0] = Convert.ToString(totalscore.totalpts);
                 scoreDis.fcolor[0] = HighScores.HighScoreClient.consoleColor(totalscore.totalpts);
-                // Once every enemy is gone, the loop still runs until _n has counted down from 80.
-                // That is 81 more frames in which sinking and explosion animations can finish.
-                if (checkExitConditions()) quit = _n-- == 0;
+                // Once every enemy is gone, the loop still runs until framesLeft has counted down
+                // from 80. That is 81 more frames in which sinking and explosion animations can
+                // finish.
+                if (checkExitConditions()) quit = framesLeft-- == 0;
             }
             updateTotal();
             msg.dataS = "Level " + level + " Complete!";
@@ -326,15 +327,16 @@ namespace Menus
             // Pre-increments the enemy clock and wraps it to 0 at Int32.MaxValue.
             enemyClock = ++enemyClock == Int32.MaxValue ? 0 : enemyClock;
             Random ai = new Random();
-            int _n = 0;
+            int enemyNumber = 0;
             foreach (Sprite s in enemies)
             {
-                _n++;
-                // Enemy number n (counting from 1) moves when enemyClock mod (100 / speed) equals
-                // n. Different enemies therefore step on different frames. With speed 8 the period
-                // is 12, so the first enemy moves on frames 1, 13, 25 and so on. An enemy whose
-                // number is not below the period never matches. speed must be nonzero.
-                if (enemyClock % (100 / s.speed) == _n)
+                enemyNumber++;
+                // An enemy moves when enemyClock mod (100 / speed) equals its enemyNumber,
+                // counting from 1. Different enemies therefore step on different frames. With
+                // speed 8 the period is 12, so the first enemy moves on frames 1, 13, 25 and so
+                // on. An enemy whose number is not below the period never matches. speed must be
+                // nonzero.
+                if (enemyClock % (100 / s.speed) == enemyNumber)
                 {
                     if (s._path.Contains("Boat"))
                     switch (ai.Next(8))
@@ -416,20 +418,20 @@ namespace Menus
                             if (target._path.Contains("Sub")) levelscore.germans++;
                             else if (target._path.Contains("French")) levelscore.french++;
                             else if (target._path.Contains("Russian")) levelscore.russians++;
-                            Animation sharpen;
+                            Animation sink;
                             
                                 levelscore.totalpts += target.points;
                                 totalscore.totalpts += target.points;
 
 
                                 // The sinking animation matches the direction the target faces.
-                                if (target.flipped) sharpen = new Animation(target._path + "_L_Sink");
-                                else sharpen = new Animation(target._path + "_R_Sink");
-                                    sharpen.xP = target.xP;
-                                    sharpen.yP = target.yP;
-                                    sharpen.repeat = false;
+                                if (target.flipped) sink = new Animation(target._path + "_L_Sink");
+                                else sink = new Animation(target._path + "_R_Sink");
+                                    sink.xP = target.xP;
+                                    sink.yP = target.yP;
+                                    sink.repeat = false;
 
-                            buffer.add(sharpen);
+                            buffer.add(sink);
                             target.disabled = true;
                         }
                         // Every hit scores the ball's own points, whether or not the target sinks.
