@@ -172,7 +172,7 @@ namespace HighScores
             con.Close();
 
             return stringList;
-        }//Just for SP4...........
+        }
         public static void resetHighScores()
         {
             IObjectContainer con = null;
@@ -196,7 +196,7 @@ namespace HighScores
 
                 con.Close();
             }
-        }//Just for SP4...........
+        }
         /// <summary>
         /// Refills a shared static list; the defaults have hits = boats * 3 and zero misses.
         /// </summary>
@@ -226,10 +226,10 @@ namespace HighScores
         public static void watch()
         {
             // This thread never stops on its own.
-            Thread main = new Thread(updatePiers);
-            main.Start();
+            Thread poller = new Thread(updateThresholds);
+            poller.Start();
         }
-        private static void updatePiers()
+        private static void updateThresholds()
         {
             while (true)
             {
@@ -267,7 +267,6 @@ namespace HighScores
         }
 
 
-        //Public SP5+ methods......................................
         public static string consoleColor(int i)
         {
             // Scores at or above the best score cycle through a 27-character colour pattern. ct

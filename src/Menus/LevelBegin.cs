@@ -88,7 +88,7 @@ namespace Menus
             Console.Clear();
             // 120 spaces, one full console row; Write calls repeat it to blank whole rows starting
             // at (5,30).
-            String mesg = "                                                                                                                        ";
+            String blankRow = "                                                                                                                        ";
             exit = false;
             // Added on every call, so the portrait is drawn again each time the layer runs.
             buffer.add(new Still(@"Graphics\Library\Patriot", 4, 2));
@@ -121,7 +121,7 @@ namespace Menus
                         Program.name = Console.ReadLine() ?? "";
                         Console.SetCursorPosition(5, 30);
                         // Blanks 12 rows to wipe the echoed input and the previous prompt.
-                        Console.Write(mesg + mesg + mesg + mesg + mesg + mesg + mesg + mesg + mesg + mesg + mesg + mesg);
+                        Console.Write(blankRow + blankRow + blankRow + blankRow + blankRow + blankRow + blankRow + blankRow + blankRow + blankRow + blankRow + blankRow);
                         if (Program.name == "")
                         {
                             stuff[0] = "ah... won't give me your name?! hmmm...";
@@ -129,7 +129,7 @@ namespace Menus
                             printText();
                             Thread.Sleep(2500);
                             Console.SetCursorPosition(5, 30);
-                            Console.Write(mesg + mesg + mesg);
+                            Console.Write(blankRow + blankRow + blankRow);
                             stuff[0] = "hah! Just kidding. Now won't you give me your name?";
                             stuff[1] = "  Please enter your name: ";
                             printText();

@@ -52,7 +52,7 @@ namespace Menus
             buffer.add(new Word("---------------------    ---------------------- ", 1, 5));
             printScore((alldata)sender.obj, sender.dataI);
             buffer.image = new char[120, 60];
-            bool readHit = false;
+            bool continueSelected = false;
             buffer.readyPrint();
             buffer.print();
             displayFailure(sender.dataI);
@@ -85,13 +85,13 @@ namespace Menus
                         case ConsoleKey.UpArrow:
                         case ConsoleKey.DownArrow:
                             if (end)
-                                readHit = !readHit;
+                                continueSelected = !continueSelected;
                             break;
                     }
                 }
                 maxScoreExclusion = Math.Max(0, maxScoreExclusion - 1);
                 if (end)
-                    if (readHit)
+                    if (continueSelected)
                     {
                         cursor1.yP = 9;
                         // Continue goes to layer 1; Submit High Score goes to layer 4.
@@ -120,10 +120,10 @@ namespace Menus
         /// </summary>
         private void printScore(alldata scores, int level)
         {
-            Still tmp = new Still();
-            tmp.xP = 1;
-            tmp.yP = 6;
-            tmp.image = new String[10];
+            Still levelStats = new Still();
+            levelStats.xP = 1;
+            levelStats.yP = 6;
+            levelStats.image = new String[10];
 
             // A perfect level (every shot hit, at least one shot) is worth 50 in both the level
             // and the game totals.
@@ -131,10 +131,10 @@ namespace Menus
             {
                 scores.lev.totalpts += 50;
                 scores.tot.totalpts += 50;
-                tmp.image[8] = "Accuracy Bonus!  +" + 50;
+                levelStats.image[8] = "Accuracy Bonus!  +" + 50;
             }
             else if (scores.lev.fired > 30)
-                tmp.image[8] = "RAMPAGE Bonus!" + "     ".Substring(Convert.ToString(scores.lev.fired).Length) + "+" + scores.lev.fired;
+                levelStats.image[8] = "RAMPAGE Bonus!" + "     ".Substring(Convert.ToString(scores.lev.fired).Length) + "+" + scores.lev.fired;
             // More than 30 shots adds a point for each shot to both totals, before their Points
             // rows are written.
             if (scores.lev.fired > 30)
@@ -145,25 +145,25 @@ namespace Menus
 
             // Each label is padded so the numbers end in the same column; padding lengths change
             // with the label length.
-            tmp.image[0] = "Russian" + "             ".Substring(("" + scores.lev.russians).Length) + scores.lev.russians;
+            levelStats.image[0] = "Russian" + "             ".Substring(("" + scores.lev.russians).Length) + scores.lev.russians;
 
-            tmp.image[1] = "French" + "              ".Substring(("" + scores.lev.french).Length) + scores.lev.french;
+            levelStats.image[1] = "French" + "              ".Substring(("" + scores.lev.french).Length) + scores.lev.french;
 
-            tmp.image[2] = "German" + "              ".Substring(("" + scores.lev.germans).Length) + scores.lev.germans;
+            levelStats.image[2] = "German" + "              ".Substring(("" + scores.lev.germans).Length) + scores.lev.germans;
 
-            tmp.image[3] = "Boats" + "               ".Substring(("" + scores.lev.boats).Length) + scores.lev.boats;
+            levelStats.image[3] = "Boats" + "               ".Substring(("" + scores.lev.boats).Length) + scores.lev.boats;
 
-            tmp.image[5] = "Hits" + "                ".Substring(("" + scores.lev.hits).Length) + scores.lev.hits;
+            levelStats.image[5] = "Hits" + "                ".Substring(("" + scores.lev.hits).Length) + scores.lev.hits;
 
             int mis = scores.lev.fired - scores.lev.hits;
-            tmp.image[6] = "Misses" + "              ".Substring(("" + mis).Length) + mis;
+            levelStats.image[6] = "Misses" + "              ".Substring(("" + mis).Length) + mis;
 
             // With no shots fired this gives NaN and "NaN%" is shown.
             double pct = Math.Round(100.0 * scores.lev.hits / (scores.lev.fired), 1);
-            tmp.image[7] = "Accuracy" + "            ".Substring(("" + pct).Length) + pct + "%";
-            tmp.image[9] = "Points" + "              ".Substring(("" + scores.lev.totalpts).Length) + scores.lev.totalpts;
+            levelStats.image[7] = "Accuracy" + "            ".Substring(("" + pct).Length) + pct + "%";
+            levelStats.image[9] = "Points" + "              ".Substring(("" + scores.lev.totalpts).Length) + scores.lev.totalpts;
 
-            buffer.add(tmp);
+            buffer.add(levelStats);
 
             Still tot = new Still();
             tot.xP = 27;
@@ -196,11 +196,11 @@ namespace Menus
 
             tot.image[5] = "Hits" + "                ".Substring(("" + scores.tot.hits).Length) + scores.tot.hits;
 
-            int n = scores.tot.fired - scores.tot.hits;
-            tot.image[6] = "Misses" + "              ".Substring(("" + n).Length) + n;
+            int totalMisses = scores.tot.fired - scores.tot.hits;
+            tot.image[6] = "Misses" + "              ".Substring(("" + totalMisses).Length) + totalMisses;
 
-            double m = Math.Round(100.0 * scores.tot.hits / (scores.tot.fired), 1);
-            tot.image[7] = "Accuracy" + "            ".Substring(("" + m).Length) + m + "%";
+            double totalPct = Math.Round(100.0 * scores.tot.hits / (scores.tot.fired), 1);
+            tot.image[7] = "Accuracy" + "            ".Substring(("" + totalPct).Length) + totalPct + "%";
             tot.image[9] = "Points" + "              ".Substring(("" + scores.tot.totalpts).Length) + scores.tot.totalpts;
             buffer.add(tot);
             if (scores.tot.fired == scores.tot.hits && scores.lev.hits > 0)

@@ -11,7 +11,7 @@ namespace Menus
     /// </summary>
     public class Options: GameLayer
     {
-        private int x = 0;
+        private int row = 0;
         public Options()
         {
             buffer = new Graphics.Layer();
@@ -48,11 +48,11 @@ namespace Menus
                         case ConsoleKey.UpArrow:
                             // Adding 2 before subtracting keeps the value non-negative, so with
                             // two rows 0 wraps to 1 rather than -1.
-                            x = (x + 2 - 1) % 2;
+                            row = (row + 2 - 1) % 2;
                             update();
                             break;
                         case ConsoleKey.DownArrow:
-                            x = (x + 1) % 2;
+                            row = (row + 1) % 2;
                             update();
                             break;
                         case ConsoleKey.Spacebar:
@@ -60,8 +60,8 @@ namespace Menus
                         case ConsoleKey.RightArrow:
                             // The speaker option only flips when a sound card is available;
                             // otherwise the box stays as it is.
-                            if (x == 0 && Player.availableSoundCard) Player.useSoundCard = !Player.useSoundCard;
-                            if (x == 1) Player.mute = !Player.mute;
+                            if (row == 0 && Player.availableSoundCard) Player.useSoundCard = !Player.useSoundCard;
+                            if (row == 1) Player.mute = !Player.mute;
                             update();
                             break;
                         case ConsoleKey.M:
@@ -92,7 +92,7 @@ namespace Menus
         /// </summary>
         private void update()
         {
-            if (x == 0)
+            if (row == 0)
             {
                 Console.SetCursorPosition(2, 6);
                 if (Player.mute) Console.Write("X");
@@ -107,7 +107,7 @@ namespace Menus
 
                 Console.ResetColor();
             }
-            else if (x == 1)
+            else if (row == 1)
             {
                 Console.SetCursorPosition(2, 4);
                 if (!Player.useSoundCard) Console.Write("X");

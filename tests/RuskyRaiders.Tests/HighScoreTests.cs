@@ -96,7 +96,7 @@ namespace RuskyRaiders.Tests
             folder.StartServer();
             foreach (int points in new[] { 5000, 4000, 3000, 2000, 1000 })
                 add("P" + points, points);
-            Thread watcher = new Thread(() => Flags.Call(typeof(HighScoreClient), "updatePiers")) { IsBackground = true };
+            Thread watcher = new Thread(() => Flags.Call(typeof(HighScoreClient), "updateThresholds")) { IsBackground = true };
             watcher.Start();
             for (int i = 0; i < 100 && HighScoreClient.Top5 != 1000; i++)
                 Thread.Sleep(100);
