@@ -210,14 +210,14 @@ namespace Graphics
         {
             // A change of direction only reloads the picture when no transition is playing, so a
             // dive or surface is never cut short.
-            bool flop = flipped;
+            bool wasFlipped = flipped;
             xP = xPs[moveC];
             yP = yPs[moveC];
             moveC = (moveC + 1) % xPs.Count;
             flipped = (xP - xPs[moveC] > 0);
             if (flipped) flip = "_L";
             else flip = "_R";
-            if (flop != flipped && counter == frames.Count)
+            if (wasFlipped != flipped && counter == frames.Count)
             {
                 if (submerged)
                 {
